@@ -13,13 +13,11 @@ namespace Trace_Net {
 		/// in bytes.
 		/// </summary>
 		[SuppressUnmanagedCodeSecurity]
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-		[MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("libc", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 		internal static extern unsafe void* @new(ulong p0);
 
 		[SuppressUnmanagedCodeSecurity]
-		[DllImport("", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-		[MethodImpl(MethodImplOptions.Unmanaged)]
+		[DllImport("libc", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
 		internal static extern unsafe void delete(void* p0);
 
 		/// <summary>
