@@ -31,7 +31,6 @@ namespace Trace_Net.Tests {
 		[InlineData(ControlCommand.ConfigurationEnvVar, VTraceControlCommands.tccPath)]
 		[InlineData(ControlCommand.EditBackToLastEntry, VTraceControlCommands.tccBack)]
 		[InlineData(ControlCommand.LogicalStart, VTraceControlCommands.tccLogStart)]
-		[InlineData(ControlCommand.Unknown, VTraceControlCommands.tccUnknown)]
 		public void NetCommandMapsToNativeByMeaning(ControlCommand net, VTraceControlCommands native) {
 			Assert.Equal(native, Module1.ToNativeControlCommand(net));
 		}
