@@ -14,11 +14,11 @@ namespace Trace_Net {
 		/// </summary>
 		[SuppressUnmanagedCodeSecurity]
 		[DllImport("libc", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-		internal static extern unsafe void* @new(ulong p0);
+		internal static extern unsafe void* @new(ulong size);
 
 		[SuppressUnmanagedCodeSecurity]
 		[DllImport("libc", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl, SetLastError = true)]
-		internal static extern unsafe void delete(void* p0);
+		internal static extern unsafe void delete(void* block);
 
 		/// <summary>
 		/// Maps a native trace window command to the .NET numbering. Only the ten commands listed
