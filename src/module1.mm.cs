@@ -1,8 +1,6 @@
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Security;
 using CANwNet;
-using Vector.CANalyzer.Framework;
 using Vector.CANalyzer.Trace;
 
 namespace Trace_Net {
@@ -26,7 +24,7 @@ namespace Trace_Net {
 		/// the opposite direction, becomes ControlCommand.Unknown, so callers must handle Unknown
 		/// rather than assume a round trip.
 		/// </summary>
-		internal static Vector.CANalyzer.Trace.ControlCommand ToNetControlCommand(VTraceControlCommands nativeCmd) {
+		internal static ControlCommand ToNetControlCommand(VTraceControlCommands nativeCmd) {
 			ControlCommand result;
 			switch (nativeCmd)
 			{
@@ -74,7 +72,7 @@ namespace Trace_Net {
 		/// more commands than ToNetControlCommand, so translating native to .NET and back is not
 		/// lossless for most values.
 		/// </summary>
-		internal static VTraceControlCommands ToNativeControlCommand(Vector.CANalyzer.Trace.ControlCommand netCmd) {
+		internal static VTraceControlCommands ToNativeControlCommand(ControlCommand netCmd) {
 			VTraceControlCommands result;
 			switch (netCmd)
 			{

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 using CANwNet;
-using Trace_Net;
 using Vector.CANalyzer.Framework;
 using Vector.CANalyzer.Trace;
 using Xunit;
